@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
-using PSDK.Coins;
-using PSDK.Data;
-using PSDK;
 
 public class Model : DORMEZOSingleton<Model> {
 
@@ -34,6 +31,7 @@ public class Model : DORMEZOSingleton<Model> {
         EventManager.CreateCrate += HandleCreateCrate;
         EventManager.CrateOpened += HandleCrateOpen;
         EventManager.BoughtVaacum += HandleBuyVaacum;
+        EventManager.BoughtCatOverTime += HandleBuyCatOverTime;
         EventManager.BoughtConstantCoinMultiplier += HandleBuyConstantCoinMultiplier;
         EventManager.BoughtCurrentCoinMultiplier += HandleCurrentCoinMultiplier;
         EventManager.BoughtDiamonds += HandleBuyDiamonds;
@@ -54,6 +52,7 @@ public class Model : DORMEZOSingleton<Model> {
         EventManager.CrateOpened -= HandleCrateOpen;
 
         EventManager.BoughtVaacum -= HandleBuyVaacum;
+        EventManager.BoughtCatOverTime -= HandleBuyCatOverTime;
         EventManager.BoughtConstantCoinMultiplier -= HandleBuyConstantCoinMultiplier;
         EventManager.BoughtCurrentCoinMultiplier -= HandleCurrentCoinMultiplier;
         EventManager.BoughtDiamonds -= HandleBuyDiamonds;
@@ -79,6 +78,15 @@ public class Model : DORMEZOSingleton<Model> {
 
     void Update() {
         totalCoins += Time.deltaTime * coinsPerSecond;
+        if(isSpawningCats) {
+            crateSpawnTime -= Time.deltaTime;
+            if(crateSpawnTime <= 0) {
+                crateSpawnTime = timeBetweenCatsOverTime;
+                if(CanAddSubjectToStage(0)) {
+                    EventManager.RaiseCreateCrate();
+                }
+            }
+        }
     }
 
     public static void PayForItem(string id) {
@@ -120,6 +128,18 @@ public class Model : DORMEZOSingleton<Model> {
         purchases[obj] = 1;
         RefreshPurchaseFlags();
         vaacumTime = proto.param1;
+    }
+
+    void HandleBuyCatOverTime(string obj) {
+        StoreItemPrototype proto = Settings.StoreItemPrototypes[obj];
+        purchases[obj] = 1;
+        if(proto.param1 > 0) {
+            maxCatOverTimeLevel = (int)proto.param1;
+        }
+        if(proto.param2 > 0) {
+            timeBetweenCatsOverTime = proto.param2;
+        }
+        RefreshPurchaseFlags();
     }
 
     void HandleCreateCrate() {

@@ -153,7 +153,7 @@ public class SoundManager
         return channelMute[layer];
     }
 
-    public static void PlaySound(SoundEventType type, SoundLayer layer, bool isLooping = false)
+    public static void PlaySound(SoundEventType type, SoundLayer layer = SoundLayer.Main, bool isLooping = false)
     {
         // Muted or paused layers drop the request rather than queue it.
         if (channelMute[layer] || channelPaused[layer])

@@ -40,6 +40,7 @@ public class Stage : MonoBehaviour
         EventManager.CreateCrate += CreateCrate;
         EventManager.DeleteSubject += DestroySubject;
         EventManager.SubjectPlaced += PushAwayCloseSubjects;
+        EventManager.SubjectPooped += CreatePoop;
     }
 
     protected void OnDisable()
@@ -50,6 +51,7 @@ public class Stage : MonoBehaviour
         EventManager.CreateSubject -= CreateSubject;
         EventManager.DeleteSubject -= DestroySubject;
         EventManager.SubjectPlaced -= PushAwayCloseSubjects;
+        EventManager.SubjectPooped -= CreatePoop;
     }
 
     #region PublicMethods
@@ -229,6 +231,14 @@ public class Stage : MonoBehaviour
         SoundManager.PlaySound(SoundEventType.MoundAppear);
     }
 
+    protected void CreatePoop(Subject pSubj, int pCoins)
+    {
+        if (!IsBelongToStage(pSubj.prot.level)) return;
+        GameObject poopGo = Utils.LoadResourceUnderParent(Settings.PoopPrefabPath, transform);
+        poopGo.transform.position = pSubj.transform.position;
+        poopGo.GetComponent<Poop>().SetCoinValue(pCoins);
+    }
+
     private void CreateSubjectRand(int obj)
     {
         if(!IsBelongToStage(obj)) return;
@@ -257,7 +267,7 @@ public class Stage : MonoBehaviour
             // stage is unscaled.
             s.containingStageBounds = new Bounds(transform.InverseTransformPoint(stageBoundsSprite.bounds.center), stageBoundsSprite.bounds.size);
             subjects.Add(s);
-            SoundManager.PlaySound(SoundEventType.BabyCatAppears);
+            SoundManager.PlaySound(SoundEventType.BabyCatAppear);
             if(stageId != StageController.currStageId)
                 s.gameObject.SetActive(false);
         }

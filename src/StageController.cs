@@ -23,11 +23,13 @@ public class StageController : DORMEZOSingleton<StageController>
     void OnEnable()
     {
         EventManager.StageInit += InitStages;
+        EventManager.MoveToStageNoAd += MoveToStage;
     }
 
     void OnDisable()
     {
         EventManager.StageInit -= InitStages;
+        EventManager.MoveToStageNoAd -= MoveToStage;
     }
 
     public void InitStages() {
@@ -56,6 +58,11 @@ public class StageController : DORMEZOSingleton<StageController>
 
             EventManager.RaiseUpdateGUI();
         }
+    }
+
+    void MoveToStage(int stageId)
+    {
+        ChangeStage(stageId - currStageId);
     }
 
     public Stage GetCurrentStage()

@@ -67,7 +67,7 @@ public class SubjectMerger : MonoBehaviour
                         Model.upMergeLevel2++;
                         EventManager.RaiseMoveToStageNoAd(Model.GetStageForSpecificLevel(subjA.prot.level + 1));
                     }
-                    SoundManager.PlaySound(SoundEventType.CatMergeUpStage);
+                    SoundManager.PlaySound(SoundEventType.CatMergeGrow);
                 }
                 else
                 {
@@ -76,7 +76,7 @@ public class SubjectMerger : MonoBehaviour
                         Model.upMergeLevel3++;
                         EventManager.RaiseMoveToStageNoAd(Model.GetStageForSpecificLevel(subjA.prot.level + 1));
                     }
-                    SoundManager.PlaySound(SoundEventType.CatFinalMerge);
+                    SoundManager.PlaySound(SoundEventType.CatMergeFinal);
                     // Past the last prototype, the current creature's sprite is reused for the
                     // growth effect.
                     nextLevelPrefab = subjA.gameObject;
@@ -86,7 +86,7 @@ public class SubjectMerger : MonoBehaviour
             }else
             {
                
-                SoundManager.PlaySound(SoundEventType.CatMerges);
+                SoundManager.PlaySound(SoundEventType.CatMergeAppear);
             }
 
             // The new creature is raised before the deletes; the levels are read from subjA while
@@ -109,6 +109,6 @@ public class SubjectMerger : MonoBehaviour
     {
         GameObject poof = Utils.LoadResourceUnderParent("MergePoofParticle",parentStage.transform);
         poof.transform.position = avgPos;
-        SoundManager.PlaySound(SoundEventType.CatMergePoof);
+        SoundManager.PlaySound(SoundEventType.MergePoof);
     }
 }
