@@ -62,12 +62,23 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Component
         {
+            T[] found = FindObjectsOfType<T>();
+            return found.Length > 0 ? found[0] : null;
+        }
+
+        /// <summary>The active objects' components of a type, in the order the objects were made.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Component
+        {
+            List<T> found = new List<T>();
             foreach (GameObject go in Host.objects.ToArray())
             {
-                T found = go.activeInHierarchy ? go.GetComponent<T>() : null;
-                if (found) return found;
+                if (!go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                {
+                    if (c is T) found.Add((T)c);
+                }
             }
-            return null;
+            return found.ToArray();
         }
     }
 
