@@ -309,6 +309,7 @@ public class Model : DORMEZOSingleton<Model> {
             }
         }
         totalCoins += vaacumVault;
+        vaacumVault = 0;
     }
 
     static void LoadGameData() {

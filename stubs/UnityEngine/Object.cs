@@ -285,10 +285,11 @@ namespace UnityEngine
             Input.keys = new KeyCode[0];
         }
 
-        /// <summary>The app goes to the background (true) or comes back (false).</summary>
+        /// <summary>The app goes to the background (true), where its PlayerPrefs are written, or comes back (false).</summary>
         public static void Pause(bool paused)
         {
             foreach (MonoBehaviour b in Behaviours()) Send(b, "OnApplicationPause", paused);
+            if (paused) PlayerPrefs.Save();
         }
 
         /// <summary>Ends the game as Unity does at quit: every object is disabled, then PlayerPrefs are written.</summary>
@@ -453,7 +454,7 @@ namespace UnityEngine
                 foreach (System.Reflection.FieldInfo f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
                     System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || t.Assembly == typeof(Object).Assembly)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(f.IsPublic || t.Assembly == typeof(Object).Assembly)) continue;
                     f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
