@@ -19,7 +19,7 @@ class AnimationEnd : MonoBehaviour
     }
 }
 
-static class Scene
+public static class Scene
 {
     static GameObject Make(string name, Transform parent, params Type[] types)
     {
