@@ -1,6 +1,7 @@
 using System.Linq;
 using Xunit;
 
+[Collection("in process")]
 public class RuleTests
 {
     [Fact]
