@@ -16,6 +16,7 @@ static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scene.Build();
+        Frame();
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
         {

@@ -38,6 +38,9 @@ public sealed class Game : IDisposable
     /// <summary>Starts the game again where an earlier one left its PlayerPrefs.</summary>
     public static Game In(string dir) { return new Game(dir, new string[0]); }
 
+    /// <summary>A saved PlayerPrefs line.</summary>
+    public static string Pref(string key, object value) { return key + "\t" + Convert.ToString(value, CultureInfo.InvariantCulture); }
+
     public string PrefsPath { get { return Path.Combine(Dir, "PlayerPrefs.txt"); } }
     public bool HasExited { get { return process.WaitForExit(5000); } }
 

@@ -7,12 +7,10 @@ using Xunit;
 /// <summary>One test a job, each through the game as the example starts and plays it.</summary>
 public class JobTests
 {
-    static string Pref(string key, object value) { return key + "\t" + Convert.ToString(value, CultureInfo.InvariantCulture); }
-
     [Fact]
     public void StartRestoresProgressLaysCreaturesAndBuildsTheStores()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:1", 2), Pref("CrateCountLvl:0", 1), Pref("PlayerTotalCoins", 1234)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:1", 2), Game.Pref("CrateCountLvl:0", 1), Game.Pref("PlayerTotalCoins", 1234)))
         {
             Shown shown = game.Show();
             Assert.Equal(new[] { 1, 1 }, shown.Creatures.Select(c => c.level));
@@ -29,7 +27,7 @@ public class JobTests
     [Fact]
     public void CoinsGrowByCreaturesIncomeTheUltimateBeingAndMultipliers()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:2", 1), Pref("UltimateBeingLevel", 1), Pref("ConstantCPSMultiplier", 2)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:2", 1), Game.Pref("UltimateBeingLevel", 1), Game.Pref("ConstantCPSMultiplier", 2)))
         {
             float before = game.Show().Coins;
             game.Do("wait 10");
@@ -59,7 +57,7 @@ public class JobTests
     [Fact]
     public void DroppingACreaturePaysItsPoopAndALoneDropsCoins()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:0", 1)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:0", 1)))
         {
             Shown shown = game.Show();
             Shown.Point cat = shown.Creatures[0];
@@ -75,7 +73,7 @@ public class JobTests
     [Fact]
     public void MergingTwoCreaturesMakesOneOfTheNextLevel()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:0", 2)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:0", 2)))
         {
             Shown shown = game.Show();
             game.Drag(shown.Creatures[0], shown.Creatures[1]);
@@ -138,7 +136,7 @@ public class JobTests
     [Fact]
     public void MoneyItemsShowTheirPriceAndAPurchaseIsAnsweredUnpaid()
     {
-        using (Game game = new Game(Pref("TutorialStageIndex", 1)))
+        using (Game game = new Game(Game.Pref("TutorialStageIndex", 1)))
         {
             Shown shown = game.Show();
             Assert.Contains("text BuyWithMoney/MoneyPrice: 0.99 USD", shown.Lines);
@@ -155,7 +153,7 @@ public class JobTests
     public void AVacuumCreditsTheCoinsOfUpToItsHoursAway()
     {
         string away = DateTime.Now.AddHours(-3).ToString(CultureInfo.InvariantCulture);
-        using (Game game = new Game(Pref("vaacum", 1), Pref("SubjectCountLvl:0", 2), Pref("LastPlayTS", away)))
+        using (Game game = new Game(Game.Pref("vaacum", 1), Game.Pref("SubjectCountLvl:0", 2), Game.Pref("LastPlayTS", away)))
         {
             Shown shown = game.Show();
             Assert.Equal("+7,200", shown.Text("VaacumPopup/Coins"));
@@ -168,7 +166,7 @@ public class JobTests
     [Fact]
     public void AdsShowBannersGiveVideoRewardsAndTheBackKeyQuits()
     {
-        using (Game game = new Game(Pref("TutorialStageIndex", 1)))
+        using (Game game = new Game(Game.Pref("TutorialStageIndex", 1)))
         {
             Shown shown = game.Show();
             Assert.True(shown.BannersShown);
@@ -187,7 +185,7 @@ public class JobTests
     [Fact]
     public void TappingTheUltimateBeingPaysAMillion()
     {
-        using (Game game = new Game(Pref("UltimateBeingLevel", 1)))
+        using (Game game = new Game(Game.Pref("UltimateBeingLevel", 1)))
         {
             game.Do("click NextStage", "click NextStage", "click NextStage");
             Shown shown = game.Show();
@@ -237,7 +235,7 @@ public class JobTests
     public void ResetByButtonOrKeyWipesProgressAtTheNextStart()
     {
         string dir;
-        using (Game game = new Game(Pref("SubjectCountLvl:0", 3), Pref("PlayerTotalCoins", 9000)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:0", 3), Game.Pref("PlayerTotalCoins", 9000)))
         {
             dir = game.Dir;
             game.Do("click Reset");
@@ -278,7 +276,7 @@ public class JobTests
     [Fact]
     public void CoinCountsAndStorePricesShowInThousandsAndMillions()
     {
-        using (Game game = new Game(Pref("PlayerTotalCoins", 2500000), Pref("SubjectCountLvl:7", 1)))
+        using (Game game = new Game(Game.Pref("PlayerTotalCoins", 2500000), Game.Pref("SubjectCountLvl:7", 1)))
         {
             Shown shown = game.Show();
             Assert.StartsWith("coins 2.50M ", shown.Lines[0]);

@@ -6,12 +6,10 @@ using Xunit;
 /// <summary>The rules, branches and error paths that the jobs rest on, through the example.</summary>
 public class StoreAndStageRuleTests
 {
-    static string Pref(string key, object value) { return key + "\t" + Convert.ToString(value, CultureInfo.InvariantCulture); }
-
     [Fact]
     public void CreatureStoreButtonsFollowCoinsAndGems()
     {
-        using (Game game = new Game(Pref("PlayerTotalCoins", 400), Pref("TotalGems", 1)))
+        using (Game game = new Game(Game.Pref("PlayerTotalCoins", 400), Game.Pref("TotalGems", 1)))
         {
             Shown shown = game.Show();
             Assert.Equal("off", shown.Button("CreatureRow(Clone)/BuyCoins"));
@@ -27,7 +25,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void BuyingIntoAFullStageShowsTheAreaFullPopupUntilClosed()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:0", 16)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:0", 16)))
         {
             game.Do("click BuyCoins");
             Shown shown = game.Show();
@@ -42,7 +40,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void MergingIntoAFullNextStageShowsThePopupAndKeepsBoth()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:5", 2), Pref("SubjectCountLvl:6", 16)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:5", 2), Game.Pref("SubjectCountLvl:6", 16)))
         {
             Shown shown = game.Show();
             game.Drag(shown.Creatures[0], shown.Creatures[1]);
@@ -57,7 +55,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void OnlyTheFirstMergeIntoTheNextStageMovesThere()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:5", 4)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:5", 4)))
         {
             Shown shown = game.Show();
             game.Drag(shown.Creatures[0], shown.Creatures[1]);
@@ -78,7 +76,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void MergingPastTheLastLevelRaisesTheUltimateBeing()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:17", 2)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:17", 2)))
         {
             game.Do("click NextStage", "click NextStage");
             Shown shown = game.Show();
@@ -93,7 +91,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void KittyLitterMakesNoMoundWhileTheFirstStageIsFull()
     {
-        using (Game game = new Game(Pref("kittylitter", 1), Pref("MaxCatOverTimeLevel", 1), Pref("SubjectCountLvl:0", 16)))
+        using (Game game = new Game(Game.Pref("kittylitter", 1), Game.Pref("MaxCatOverTimeLevel", 1), Game.Pref("SubjectCountLvl:0", 16)))
         {
             game.Do("wait 11");
             Assert.Empty(game.Show().Crates);
@@ -103,7 +101,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void StoreItemsButKittyLitterAreLockedUntilTheFirstMerge()
     {
-        using (Game game = new Game(Pref("PlayerTotalCoins", 100000), Pref("SubjectCountLvl:0", 2)))
+        using (Game game = new Game(Game.Pref("PlayerTotalCoins", 100000), Game.Pref("SubjectCountLvl:0", 2)))
         {
             Shown shown = game.Show();
             Assert.Equal("on", shown.Button("kittylitter Btn/BuyWithCoins"));
@@ -121,7 +119,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void StoreStockFollowsItemTypesAndPrerequisites()
     {
-        using (Game game = new Game(Pref("vaacum", 1), Pref("doublecoins", 1), Pref("BoughtAnything", 1), Pref("TutorialStageIndex", 1)))
+        using (Game game = new Game(Game.Pref("vaacum", 1), Game.Pref("doublecoins", 1), Game.Pref("BoughtAnything", 1), Game.Pref("TutorialStageIndex", 1)))
         {
             Shown shown = game.Show();
             Assert.Equal("Bought", shown.Text("vaacum Btn/Bought"));
@@ -138,7 +136,7 @@ public class StoreAndStageRuleTests
     public void AVacuumCreditsNothingForUnderAMinuteAway()
     {
         string away = DateTime.Now.AddSeconds(-30).ToString(CultureInfo.InvariantCulture);
-        using (Game game = new Game(Pref("vaacum", 1), Pref("SubjectCountLvl:0", 2), Pref("LastPlayTS", away)))
+        using (Game game = new Game(Game.Pref("vaacum", 1), Game.Pref("SubjectCountLvl:0", 2), Game.Pref("LastPlayTS", away)))
         {
             Shown shown = game.Show();
             Assert.Null(shown.Text("VaacumPopup/Coins"));
@@ -149,7 +147,7 @@ public class StoreAndStageRuleTests
     [Fact]
     public void ACatVideoGivesACreatureOfTheOfferedLevel()
     {
-        using (Game game = new Game(Pref("SubjectCountLvl:17", 1), Pref("UltimateBeingLevel", 4), Pref("PlayerTotalCoins", 1e12f)))
+        using (Game game = new Game(Game.Pref("SubjectCountLvl:17", 1), Game.Pref("UltimateBeingLevel", 4), Game.Pref("PlayerTotalCoins", 1e12f)))
         {
             float cps = game.Show().Cps;
             game.Do("click WatchCatVideo", "wait 0.1");

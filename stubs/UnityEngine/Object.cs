@@ -112,8 +112,6 @@ namespace UnityEngine
         [NonSerialized] internal bool active = true;
         [NonSerialized] private Transform ownTransform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -199,13 +197,7 @@ namespace UnityEngine
             set { localPosition = parentTransform == null ? value : value - parentTransform.position; }
         }
 
-        public Transform parent
-        {
-            get { return parentTransform; }
-            set { SetParent(value); }
-        }
-
-        public int childCount { get { return children.Count; } }
+        public Transform parent { get { return parentTransform; } }
 
         public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
@@ -401,7 +393,7 @@ namespace UnityEngine
             if (method == null) return;
             try
             {
-                object result = method.Invoke(b, method.GetParameters().Length == 0 ? null : args);
+                method.Invoke(b, method.GetParameters().Length == 0 ? null : args);
             }
             catch (System.Reflection.TargetInvocationException e)
             {
