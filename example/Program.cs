@@ -1,7 +1,6 @@
 // The start: builds the scene, runs frames of 1/30 s and reads the player's actions from standard
 // input (see README). Progress is kept in PlayerPrefs.txt in the working directory.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using TabTale.Plugins.PSDK;
 using UnityEngine;

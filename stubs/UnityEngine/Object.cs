@@ -44,10 +44,9 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object copy = Host.Clone(original);
-            Transform t = copy is GameObject ? ((GameObject)copy).transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
+            GameObject copy = (GameObject)Host.Clone(original);
+            copy.transform.position = position;
+            copy.transform.rotation = rotation;
             return copy;
         }
 
@@ -404,7 +403,7 @@ namespace UnityEngine
         /// <summary>Copies a game object with all its children and components, pointing references inside the copy at the copies.</summary>
         internal static Object Clone(Object original)
         {
-            GameObject source = original is GameObject ? (GameObject)original : ((Component)original).gameObject;
+            GameObject source = (GameObject)original;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(source, map);
             foreach (KeyValuePair<Object, Object> pair in map)
@@ -413,7 +412,7 @@ namespace UnityEngine
             }
             copy.name = source.name + "(Clone)";
             if (copy.activeInHierarchy) Activate(copy, true);
-            return map[original];
+            return copy;
         }
 
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
