@@ -209,8 +209,11 @@ public static class Scene
         {
             SettingsButton setting = Add<SettingsButton>(names[i] + "Setting", ui);
             setting.type = (SettingsButton.Type)i;
-            setting._enabledIcon = (RectTransform)AddText("On", setting.transform, "on").transform;
-            setting._disabledIcon = (RectTransform)AddText("Off", setting.transform, "off").transform;
+            if (setting.type != SettingsButton.Type.RestorePurchases)
+            {
+                setting._enabledIcon = (RectTransform)AddText("On", setting.transform, "on").transform;
+                setting._disabledIcon = (RectTransform)AddText("Off", setting.transform, "off").transform;
+            }
             UnityAction[] clicks = { setting.ToggleEffects, setting.ToggleSound, setting.ToggleNotifications, setting.RestorePurchases };
             AddButton(names[i], setting.transform, clicks[i]);
         }

@@ -164,7 +164,7 @@ public class JobTests
     }
 
     [Fact]
-    public void AdsShowBannersGiveVideoRewardsAndTheBackKeyQuits()
+    public void AdsShowBannersGiveVideoRewardsAndTheBackKeyClosesMoreAppsThenQuits()
     {
         using (Game game = new Game(Game.Pref("TutorialStageIndex", 1)))
         {
@@ -177,6 +177,8 @@ public class JobTests
             shown = game.Show();
             Assert.False(shown.BannersShown);
             Assert.Equal(0, shown.UiOffset);
+            game.Do("key Escape");
+            Assert.True(game.Show().BannersShown);
             game.Do("key Escape");
             Assert.True(game.HasExited);
         }

@@ -2,7 +2,8 @@
 // calls. It shows no ads; ads are always available: a frame after Setup it reports itself ready,
 // a rewarded video ready and the sessionStart location loaded. An interstitial shown closes on the
 // next frame; a rewarded video shown closes on the next frame as watched to the end, and another
-// is then ready. Banners show and hide, with a fixed height.
+// is then ready. Banners show and hide, with a fixed height. The app shelf (more apps) stays open
+// once shown; while it is open the back key closes it and reports its location closed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -47,6 +48,7 @@ namespace TabTale.Plugins.PSDK
     public class PSDKMgr : IPsdkAppLifeCycleManager, IPsdkAnalytics, IPsdkBanners, IPsdkRewardedAds, IPsdkAppShelf, IPsdkLocationManagerService, IPsdkAppsFlyer
     {
         bool isSetUp, videoReady;
+        string shelfOpen;
 
         /// <summary>True while banners are shown.</summary>
         public bool bannersShown;
@@ -69,7 +71,14 @@ namespace TabTale.Plugins.PSDK
             return true;
         }
 
-        public bool OnBackPressed() { return false; }
+        public bool OnBackPressed()
+        {
+            if (shelfOpen == null) return false;
+            string location = shelfOpen;
+            shelfOpen = null;
+            if (Locations.onClosedEvent != null) Locations.onClosedEvent(location);
+            return true;
+        }
 
         public IPsdkAppLifeCycleManager GetAppLifecycleManager() { return this; }
         public IPsdkRewardedAds GetRewardedAdsService() { return this; }
@@ -105,7 +114,7 @@ namespace TabTale.Plugins.PSDK
         }
 
         public bool IsLocationReady(string location) { return true; }
-        public bool Show(string location) { return true; }
+        public bool Show(string location) { shelfOpen = location; return true; }
 
         LocationMgrStatus IPsdkLocationManagerService.Show(string location)
         {
