@@ -44,8 +44,6 @@ public class PSDKManager : MonoBehaviour {
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onLocationFailedEvent += HandleOnLocationFailed;
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onShownEvent += OnShowEvent;
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onClosedEvent += OnCloseEvent;
-		// These banner and purchase handlers are never unsubscribed in OnDisable, so they stay
-		// attached after the object is disabled.
 		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerFailedEvent += LowerCalbeReljects;
 		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerShownEvent += RaiseCalbeReljects;
 		Unibiller.onPurchaseComplete += HandlePurchaseComplete;
@@ -63,6 +61,11 @@ public class PSDKManager : MonoBehaviour {
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onLocationFailedEvent -= HandleOnLocationFailed;
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onShownEvent -= OnShowEvent;
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onClosedEvent -= OnCloseEvent;
+		PsdkSingleton<PsdkStartupListnerService>.Instance.onPsdkReady -= SetUpAds;
+		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerFailedEvent -= LowerCalbeReljects;
+		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerShownEvent -= RaiseCalbeReljects;
+		Unibiller.onPurchaseComplete -= HandlePurchaseComplete;
+		Unibiller.onBillerReady -= RefreshPrices;
 		EventManager.StageInit -= SetUpAds;
 		EventManager.TutorialStateComplete -= CheckIfTutorialComplete;
 
@@ -256,11 +259,10 @@ public class PSDKManager : MonoBehaviour {
 
 		bool minTimePassed = (Time.time >= i.timeBetweenAds);
 		bool isSessionStart = (location == "sessionStart");
-		if(!isSessionStart && (
+		if(!i.isShowingAds || (!isSessionStart && (
 			!minTimePassed ||
-			!i.isShowingAds ||
 			!Tutorial.i.IsTutorialFinished()
-		)) {
+		))) {
 
 			string debugText = "PSDKManager : Not Showing Interstitial @" + pLoc + " because:";
 			debugText += ": i.timeBetweenAds " + Time.time + " < " + i.timeBetweenAds;
@@ -321,7 +323,8 @@ public class PSDKManager : MonoBehaviour {
 	void HandlePurchaseComplete(PurchasableItem obj) {
 		// Reports the purchase to AppsFlyer before granting it; appFlyer is set only in Start when
 		// PSDK setup succeeded.
-		i.appFlyer.ReportPurchase(obj.priceInLocalCurrency.ToString(), obj.isoCurrencySymbol.ToString());
+		if(i.appFlyer != null)
+			i.appFlyer.ReportPurchase(obj.priceInLocalCurrency.ToString(), obj.isoCurrencySymbol.ToString());
 		InAppStoreCont.HandleSuccessfulPurchase(obj.Id);
 		// Marks the player as a buyer, so the SetUpAds call below hides banners.
 		Model.boughtAnything = 1;

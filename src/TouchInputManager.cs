@@ -99,6 +99,7 @@ public class TouchInputManager : MonoBehaviour {
 		}
 		foreach (int i in RemoveList) {
 			SubjectPerTouch.Remove(i);
+			TouchTimer.Remove(i);
 		}
 	}
 	

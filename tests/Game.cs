@@ -13,6 +13,8 @@ using System.Text.RegularExpressions;
 public sealed class Game : IDisposable
 {
     public readonly string Dir;
+    /// <summary>The game's log (standard error); whole once the game has quit.</summary>
+    public readonly List<string> Log = new List<string>();
     readonly Process process;
 
     /// <param name="prefs">PlayerPrefs lines ("key\tvalue") that the start finds saved.</param>
@@ -30,7 +32,7 @@ public sealed class Game : IDisposable
             RedirectStandardError = true
         };
         process = Process.Start(start);
-        process.ErrorDataReceived += (sender, e) => { };
+        process.ErrorDataReceived += (sender, e) => { lock (Log) Log.Add(e.Data); };
         process.BeginErrorReadLine();
         Do("wait 0.5");
     }

@@ -160,6 +160,8 @@ public class JobTests
             Assert.InRange(shown.Coins, 9700, 9702);
             game.Do("click CloseVaacum");
             Assert.Null(game.Show().Text("VaacumPopup/Coins"));
+            game.Do("pause", "resume");
+            Assert.InRange(game.Show().Coins, 9700, 9703);
         }
     }
 
@@ -181,6 +183,11 @@ public class JobTests
             Assert.True(game.Show().BannersShown);
             game.Do("key Escape");
             Assert.True(game.HasExited);
+        }
+        using (Game game = new Game(Game.Pref("BoughtAnything", 1)))
+        {
+            game.Quit();
+            Assert.Contains(game.Log, l => l != null && l.StartsWith("PSDKManager : Not Showing Interstitial @sessionStart"));
         }
     }
 

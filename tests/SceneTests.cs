@@ -31,11 +31,38 @@ public class SceneTests
     {
         Assert.True(PsdkSingleton<PSDKMgr>.Instance.bannersShown);
         int gems = Model.totalGems;
+        PSDKManager.i.gameObject.SetActive(false);
+        PSDKManager.i.gameObject.SetActive(true);
         Unibiller.CompletePurchase(Settings.diamond60);
         SceneFixture.Frames(1);
         Assert.Equal(gems + 60, Model.totalGems);
         Assert.Equal(1, Model.boughtAnything);
         Assert.False(PsdkSingleton<PSDKMgr>.Instance.bannersShown);
+    }
+
+    [Fact]
+    public void AFingerWhoseCreatureWasDestroyedWhileHeldGrabsTheNextOne()
+    {
+        Subject grabbed = null;
+        System.Action<Subject, Vector3> grab = (s, p) => grabbed = s;
+        EventManager.GrabSubject += grab;
+        EventManager.RaiseCreateSubject(0, new Vector3(-2, -2));
+        Subject held = StageController.Instance.GetCurrentStage().GetSubjects().Last();
+        Touch(held.transform.position, TouchPhase.Began);
+        EventManager.RaiseDeleteSubject(0, held);
+        Touch(held.transform.position, TouchPhase.Moved);
+        Touch(Vector3.zero, TouchPhase.Ended);
+        EventManager.RaiseCreateSubject(0, new Vector3(2, -2));
+        Subject next = StageController.Instance.GetCurrentStage().GetSubjects().Last();
+        Touch(next.transform.position, TouchPhase.Began);
+        Touch(next.transform.position, TouchPhase.Ended);
+        EventManager.GrabSubject -= grab;
+        Assert.Same(next, grabbed);
+    }
+
+    static void Touch(Vector3 world, TouchPhase phase)
+    {
+        Host.Frame(1 / 30f, new[] { new Touch { fingerId = 0, position = Camera.main.WorldToScreenPoint(world), phase = phase } });
     }
 
     [Fact]
