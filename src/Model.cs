@@ -562,7 +562,6 @@ public class Model : DORMEZOSingleton<Model> {
     }
 
     public static string GetFormattedCoinCount(float pCoins) {
-        pCoins *= ConstantCPSMultiplier;
         string formatedString;
         var roundValue = new KeyValuePair<float, string>(1f, string.Empty);
         foreach (var suffix in Settings.NumericSuffixes) {

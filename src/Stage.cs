@@ -190,6 +190,7 @@ public class Stage : MonoBehaviour
 
     protected void PushAwayCloseSubjects(Subject s)
     {
+        if (!IsBelongToStage(s.prot.level)) return;
         List<Subject> closeSubjects = FindCloseSubjects(s);
         if (closeSubjects.Count < 1) return;
         foreach (Subject closeSubj in closeSubjects)

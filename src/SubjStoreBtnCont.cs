@@ -54,8 +54,7 @@ public class SubjStoreBtnCont : MonoBehaviour
         {
             freeVideoIcon.SetActive(true);
         }
-        // Strictly greater, so coins exactly equal to the price do not enable buying.
-        buyCoinsButton.interactable = (Model.totalCoins > Model.GetSubjPriceForLevel(subjProt.level)) ? true : false;
+        buyCoinsButton.interactable = (Model.totalCoins >= Model.GetSubjPriceForLevel(subjProt.level)) ? true : false;
         buyGemsButton.interactable = Model.CanBuySubjectForGems(subjProt.level);
 
         newItemNotification.gameObject.SetActive(false);

@@ -16,8 +16,7 @@ public class SubjectMerger : MonoBehaviour
 
     public void StartMerging(Stage pStage, Subject pSubjA, Subject pSubjB)
     {
-        // If the next level has no room, the else branch only shows a popup; no fields are set, so
-        // Update returns early on every frame.
+        // If the next level has no room, the else branch shows a popup and destroys this merger.
         if (Model.CanMergeSubjectToStage(pSubjA.prot.level+1))
         {
             EventManager.RaiseMergingSubjects();
@@ -34,6 +33,7 @@ public class SubjectMerger : MonoBehaviour
         {
             Debug.Log("Stage1:" + Model.GetSubjectCountPerStage(0) + "Stage2:" +  Model.GetSubjectCountPerStage(1));
             EventManager.PopupAreaFull(pSubjA.prot.level + 1);
+            Destroy(gameObject);
         }
     }
     void Update()
