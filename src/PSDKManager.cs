@@ -44,8 +44,8 @@ public class PSDKManager : MonoBehaviour {
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onLocationFailedEvent += HandleOnLocationFailed;
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onShownEvent += OnShowEvent;
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onClosedEvent += OnCloseEvent;
-		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerFailedEvent += LowerCalbeReljects;
-		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerShownEvent += RaiseCalbeReljects;
+		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerFailedEvent += LowerBannerContainers;
+		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerShownEvent += RaiseBannerContainers;
 		Unibiller.onPurchaseComplete += HandlePurchaseComplete;
 		Unibiller.onBillerReady += RefreshPrices;
 
@@ -62,8 +62,8 @@ public class PSDKManager : MonoBehaviour {
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onShownEvent -= OnShowEvent;
 		PsdkSingleton<PsdkLocationListnerService>.Instance.onClosedEvent -= OnCloseEvent;
 		PsdkSingleton<PsdkStartupListnerService>.Instance.onPsdkReady -= SetUpAds;
-		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerFailedEvent -= LowerCalbeReljects;
-		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerShownEvent -= RaiseCalbeReljects;
+		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerFailedEvent -= LowerBannerContainers;
+		PsdkSingleton<PsdkBannersListnerService>.Instance.onBannerShownEvent -= RaiseBannerContainers;
 		Unibiller.onPurchaseComplete -= HandlePurchaseComplete;
 		Unibiller.onBillerReady -= RefreshPrices;
 		EventManager.StageInit -= SetUpAds;
@@ -185,7 +185,7 @@ public class PSDKManager : MonoBehaviour {
 		{
             Debug.Log("PSDKManager : Show Banners");
 			i.bannerMgr.Show();
-			i.RaiseCalbeReljects();
+			i.RaiseBannerContainers();
 		}
 	}
 
@@ -197,7 +197,7 @@ public class PSDKManager : MonoBehaviour {
 		if(i.bannerMgr != null) {
 			Debug.Log("PSDKManager.Trying to hide the banners. showing ads? " + i.isShowingAds);
 			i.bannerMgr.Hide();
-			i.LowerCalbeReljects();
+			i.LowerBannerContainers();
 		}
 	}
 
@@ -375,7 +375,7 @@ public class PSDKManager : MonoBehaviour {
 	}
 
 
-	public void LowerCalbeReljects() {
+	public void LowerBannerContainers() {
 		// bannersActive keeps raise and lower paired, so the UI moves by one banner height at
 		// most.
 		if(!bannersActive) {
@@ -383,20 +383,20 @@ public class PSDKManager : MonoBehaviour {
 		}
 		bannersActive = false;
 		float bannerHeight = bannerMgr.GetAdHeight();
-        MoveCalbeReljects(-1 * bannerHeight);
+        MoveBannerContainers(-1 * bannerHeight);
 	}
 
-	public void RaiseCalbeReljects() {
+	public void RaiseBannerContainers() {
         if(bannersActive) {
         	return;
         }
 		float bannerHeight = bannerMgr.GetAdHeight();
-		MoveCalbeReljects(bannerHeight);
+		MoveBannerContainers(bannerHeight);
 		bannersActive = true;
 	}
 
 	float scale;
-	private void MoveCalbeReljects(float amount) {
+	private void MoveBannerContainers(float amount) {
 
 		Debug.Log("BannersDebug: banner height received from psdk " + amount);
 

@@ -137,9 +137,9 @@ public class Stage : MonoBehaviour
         var closestMergableTarget = FindClosestMergableTarget(pSubj);
         if (closestMergableTarget != null)
         {
-            GameObject subjectMericngsGO = new GameObject("Subject Merger", typeof(SubjectMerger));
-            subjectMericngsGO.transform.SetParent(transform);
-            SubjectMerger mergingCont = subjectMericngsGO.GetComponent<SubjectMerger>();
+            GameObject subjectMergerGO = new GameObject("Subject Merger", typeof(SubjectMerger));
+            subjectMergerGO.transform.SetParent(transform);
+            SubjectMerger mergingCont = subjectMergerGO.GetComponent<SubjectMerger>();
             mergingCont.StartMerging(this, pSubj, closestMergableTarget);
         }
         else
