@@ -425,10 +425,10 @@ public class Model : DORMEZOSingleton<Model> {
     }
 
     public static void CreatePoop(Subject obj) {
-        int oldCoins = obj.prot.coinOdds.GetRandom();
-        EventManager.RaiseSubjectPooped(obj, oldCoins);
+        int coins = obj.prot.coinOdds.GetRandom();
+        EventManager.RaiseSubjectPooped(obj, coins);
 
-        totalCoins += oldCoins;
+        totalCoins += coins;
         EventManager.RaiseUpdateCoinLabel();
     }
 

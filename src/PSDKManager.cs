@@ -401,14 +401,14 @@ public class PSDKManager : MonoBehaviour {
 		Debug.Log("BannersDebug: banner height received from psdk " + amount);
 
 		float refHeight_px = 2048;
-	    float refHeight_mm = 163;
+	    float refDPI = 163;
 
 		// Not used below; the direction comes from the sign of amount.
 		int sign = amount > 0 ? 1 : -1;
 		// A DPI near zero means Unity could not read it, so the reference 163 is used, giving
 		// density 1.
-		float currentDPI = Screen.dpi < 0.1f ? refHeight_mm : Screen.dpi;
-		float currentDensity = (currentDPI)/refHeight_mm;
+		float currentDPI = Screen.dpi < 0.1f ? refDPI : Screen.dpi;
+		float currentDensity = (currentDPI)/refDPI;
 
 		// Converts the PSDK height into reference-canvas units. For example, 100 at 326 dpi on a
 		// 2048-pixel-high screen gives density 2, so 100*2*2048/2048 = 200.

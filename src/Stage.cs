@@ -208,18 +208,18 @@ public class Stage : MonoBehaviour
     {
         // Crates belong only to the stage whose level range includes level 0.
         if(!IsBelongToStage(0)) return;
-        float minx;
-        float miny;
+        float x;
+        float y;
 
-        minx = UnityEngine.Random.Range(stageBoundsSprite.bounds.min.x, stageBoundsSprite.bounds.max.x);
-        miny = UnityEngine.Random.Range(stageBoundsSprite.bounds.min.y, stageBoundsSprite.bounds.max.y);
+        x = UnityEngine.Random.Range(stageBoundsSprite.bounds.min.x, stageBoundsSprite.bounds.max.x);
+        y = UnityEngine.Random.Range(stageBoundsSprite.bounds.min.y, stageBoundsSprite.bounds.max.y);
 
         // With no creatures on this stage yet, the crate appears at the world origin instead of a
         // random spot.
         if (Model.GetSubjectCountPerStage(stageId) < 1)
             CreateCrate(new Vector2(0, 0));
         else
-            CreateCrate(new Vector3(minx, miny));
+            CreateCrate(new Vector3(x, y));
     }
 
     protected void CreateCrate (Vector3 pos)
@@ -248,9 +248,9 @@ public class Stage : MonoBehaviour
         Vector3 InverseBoundsMin = transform.InverseTransformPoint(stageBoundsSprite.bounds.min);
         Vector3 InverseBoundsMax = transform.InverseTransformPoint(stageBoundsSprite.bounds.max);
         
-        float minX = UnityEngine.Random.Range(InverseBoundsMin.x, InverseBoundsMax.x);
-        float minY = UnityEngine.Random.Range(InverseBoundsMin.y, InverseBoundsMax.y);
-        CreateSubject(obj, new Vector3(minX, minY));
+        float x = UnityEngine.Random.Range(InverseBoundsMin.x, InverseBoundsMax.x);
+        float y = UnityEngine.Random.Range(InverseBoundsMin.y, InverseBoundsMax.y);
+        CreateSubject(obj, new Vector3(x, y));
     }
 
     protected void CreateSubject(int pSubjLevel, Vector3 pLocPos)

@@ -75,20 +75,20 @@ public class SubjStoreBtnCont : MonoBehaviour
     public static string FormatForStore(float num)
     {
         string formatedStr;
-        KeyValuePair<float, string> currSB = new KeyValuePair<float, string>(1f, string.Empty);
+        KeyValuePair<float, string> currSuffix = new KeyValuePair<float, string>(1f, string.Empty);
         // Assumes suffix keys are in ascending order; the last key not above num wins.
-        foreach (KeyValuePair<float, string> sb in Settings.NumericSuffixesForStore)
+        foreach (KeyValuePair<float, string> suffix in Settings.NumericSuffixesForStore)
         {
-            if(num < sb.Key) break;
-            currSB = sb;
+            if(num < suffix.Key) break;
+            currSuffix = suffix;
         }
         
         // Suffixes apply only above 10000, e.g. 25000 with a 1000 suffix shows "25" plus that
         // suffix; smaller values print in full.
         if (num > 10000)
         {
-            formatedStr = (num / currSB.Key).ToString("N0");
-            formatedStr += currSB.Value;
+            formatedStr = (num / currSuffix.Key).ToString("N0");
+            formatedStr += currSuffix.Value;
         }
         else
         {
