@@ -48,7 +48,6 @@ public class InAppStoreButton : MonoBehaviour
     {
         template = temp;
         this.icon.sprite = Resources.Load<Sprite>(temp.iconPath);
-        template = temp;
         
         this.title.text = temp.title;
         this.description.text = temp.description;

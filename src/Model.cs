@@ -418,8 +418,7 @@ public class Model : DORMEZOSingleton<Model> {
     }
 
     void HandleUltimateBeingTouch() {
-        float oldCoins = UltiBeing.coinOnClick;
-        totalCoins += oldCoins;
+        totalCoins += UltiBeing.coinOnClick;
 
         EventManager.RaiseUpdateCoinLabel();
     }

@@ -243,7 +243,7 @@ public class PSDKManager : MonoBehaviour {
 	public static void ShowRewardVideo() {
 		if(i.rvMgr != null && i.rvMgr.IsAdReady()) {
 			HideBanners();
-			bool res = i.rvMgr.ShowAd();
+			i.rvMgr.ShowAd();
 		}
 	}
 
@@ -403,8 +403,6 @@ public class PSDKManager : MonoBehaviour {
 		float refHeight_px = 2048;
 	    float refDPI = 163;
 
-		// Not used below; the direction comes from the sign of amount.
-		int sign = amount > 0 ? 1 : -1;
 		// A DPI near zero means Unity could not read it, so the reference 163 is used, giving
 		// density 1.
 		float currentDPI = Screen.dpi < 0.1f ? refDPI : Screen.dpi;
@@ -426,7 +424,7 @@ public class PSDKManager : MonoBehaviour {
 				RectTransform rt = go.transform as RectTransform;
 				Debug.Log("Rect: " + go.gameObject.name + "," + rt.offsetMin + "," + rt.offsetMax);
 				Vector2 y = rt.offsetMax;
-				y.y += (1) * currentBannerHeight;
+				y.y += currentBannerHeight;
 
 				Debug.Log("Rect after: " + go.gameObject.name + "," + rt.offsetMin + "," + rt.offsetMax);
 				rt.offsetMax = y;

@@ -53,7 +53,7 @@ public class TouchInputManager : MonoBehaviour {
 		
 		Subject CurrTouchingSubj = CurrentlyTouchingSubject(t);
 		Subject newTouchSubj = CheckIfTouching(t);
-		Vector2 touchPoint = (Vector2)Camera.main.ScreenToWorldPoint(t.position);
+		Vector2 touchPoint = Camera.main.ScreenToWorldPoint(t.position);
 		TouchLog(t, CurrTouchingSubj, newTouchSubj);
 		// A finger is recorded only on its Began phase, and only if it is not already tracked.
 		// This stops Dictionary.Add from throwing on a duplicate key.
@@ -109,7 +109,7 @@ public class TouchInputManager : MonoBehaviour {
 	void ProcessRemainingTouches() {
 		for (int i = 1; i < Input.touches.Length; i++) {
 			Touch t = Input.touches[i];
-			Vector2 touchPoint = (Vector2)Camera.main.ScreenToWorldPoint(t.position);
+			Vector2 touchPoint = Camera.main.ScreenToWorldPoint(t.position);
 			Subject CurrTouchingSubj = CurrentlyTouchingSubject(t);
 			
 			if (CurrTouchingSubj) {
